@@ -1,0 +1,91 @@
+using System;
+using TravelApp.Model;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TravelApp.Pages
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PaqueteDetalles : ContentPage
+    {
+        DataController Datos = new DataController();
+        PropertiesVM prop = new PropertiesVM();
+        int idpaquete;
+
+        /// <summary>
+        /// Loading starts here and is not awaited, so the constructor returns while the fetch runs;
+        /// the page shows the loading indicator until Preparar hides it.
+        /// </summary>
+        public PaqueteDetalles(int id)
+        {
+            InitializeComponent();
+            Preparar(id);
+
+            BtnReservar.Clicked += BtnReservar_Clicked;
+        }
+
+
+        async void Preparar(int id)
+        {
+            try
+            {
+                idpaquete = id;
+
+                var e = await Datos.API.Paquete.GetPaquete(idpaquete);
+
+                this.Title = e.Titulo;
+                iPortada.Source = e.Imagen;
+                // Keeps the cover at a 200:320 height-to-width ratio of the main page; with a
+                // width of 640 the height is 400.
+                iPortada.HeightRequest = 200 * Application.Current.MainPage.Width / 320;
+
+                if (e.PagoOnline)
+                {
+                    BtnReservar.Text = "Comprar";
+                }
+
+                HtmlWebViewSource x = new HtmlWebViewSource();
+                x.Html = e.Descripcion;
+                DescripcionHTML.Source = x;
+
+                // Only a discount lower than the full price shows the earlier price; otherwise
+                // LbPrecioAntes keeps its empty text.
+                if (e.PrecioDescuento < e.Precio)
+                {
+                    LbPrecioAntes.Text = "Precio reducido, antes " + e.PrecioString;
+                    LbPrecio.Text = e.PrecioDescuentoString;
+                }
+                else
+                {
+                    LbPrecio.Text = e.PrecioDescuentoString;
+                }
+
+
+                
+                aiLoadingMain.IsVisible = false;
+                Contenido.IsVisible = true;
+
+            }
+            catch (Exception ex)
+            {
+                string Error = ex.ToString();
+                aiLoadingMain.IsVisible = false;
+                await DisplayAlert("¡Vaya!", "Ha habido algún error en la conexión", "Vale");
+            }
+        }
+
+        async void BtnReservar_Clicked(object sender, EventArgs e)
+        {
+            // Disables the whole page while navigating so repeated taps do not push several
+            // booking pages.
+            IsEnabled = false;
+            await Navigation.PushAsync(new Reserva(idpaquete));
+            IsEnabled = true;
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+        }
+    }
+}
