@@ -1,6 +1,7 @@
 using System;
 using TravelApp.Pages;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 [assembly: XamlCompilation(XamlCompilationOptions.Compile)]
 

@@ -1,6 +1,5 @@
 using System;
 
-using TravelApp.Utils;
 
 namespace TravelApp.Model
 {

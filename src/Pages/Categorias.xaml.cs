@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TravelApp.Pages
 {
-    [XamlFilePath("Pages/Categorias.xaml")]
     public partial class Categorias : ContentPage
     {
         DataController Datos = new DataController();

@@ -49,25 +49,25 @@ namespace TravelApp.Pages
             Detail = new NavigationPage((Page)Activator.CreateInstance(typeof(Paquetes))) { BarBackgroundColor = (Color)Application.Current.Resources["MainColor"], BarTextColor = (Color)Application.Current.Resources["BotonTextColor"] };
         }
 
-        void tapLogin(object sender, ItemTappedEventArgs e)
+        void tapLogin(object sender, EventArgs e)
         {
             Detail = new NavigationPage((Page)Activator.CreateInstance(typeof(Login))) { BarBackgroundColor = (Color)Application.Current.Resources["MainColor"], BarTextColor = (Color)Application.Current.Resources["BotonTextColor"] };
             // Closing the drawer shows the new detail page straight away.
             IsPresented = false;
         }
 
-        void CerrarCuenta(object sender, ItemTappedEventArgs e)
+        void CerrarCuenta(object sender, EventArgs e)
         {
             var app = (App)Application.Current;
             app.Logout();
         }
-        void TapPrincipal(object sender, ItemTappedEventArgs e)
+        void TapPrincipal(object sender, EventArgs e)
         {
             Detail = new NavigationPage((Page)Activator.CreateInstance(typeof(Paquetes))) { BarBackgroundColor = (Color)Application.Current.Resources["MainColor"], BarTextColor = (Color)Application.Current.Resources["BotonTextColor"] };
             IsPresented = false;
         }
 
-        void TapContacto(object sender, ItemTappedEventArgs e)
+        void TapContacto(object sender, EventArgs e)
         {
             Detail = new NavigationPage((Page)Activator.CreateInstance(typeof(Contacto))) { BarBackgroundColor = (Color)Application.Current.Resources["MainColor"], BarTextColor = (Color)Application.Current.Resources["BotonTextColor"] };
             IsPresented = false;

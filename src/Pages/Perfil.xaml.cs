@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TravelApp.Model;
-using TravelApp.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

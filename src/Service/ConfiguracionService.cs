@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 
 using TravelApp.Model;
-using TravelApp.Utils;
 
 namespace TravelApp.Service
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 
 using TravelApp.Model;
-using TravelApp.Utils;
 
 namespace TravelApp.Service
 {
