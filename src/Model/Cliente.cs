@@ -59,8 +59,8 @@ namespace TravelApp.Model
         }
 
         /// <summary>
-        /// Builds the Spanish error text shown to the user; unlike CheckData it trims values and
-        /// checks only name and email, never surname or DNI.
+        /// Builds the Spanish error text shown to the user for the fields that CheckData checks;
+        /// unlike CheckData it trims values.
         /// </summary>
         public string GetDataError()
         {
@@ -69,6 +69,16 @@ namespace TravelApp.Model
                 Mensaje += "- El nombre es un campo obligatorio\n";
             else if (this.Nombre.Trim().Length <= 0)
                 Mensaje += "- El nombre es un campo obligatorio\n";
+
+            if (this.Apellidos == null)
+                Mensaje += "- Los apellidos son un campo obligatorio\n";
+            else if (this.Apellidos.Trim().Length <= 0)
+                Mensaje += "- Los apellidos son un campo obligatorio\n";
+
+            if (this.DNI == null)
+                Mensaje += "- El DNI es un campo obligatorio\n";
+            else if (this.DNI.Trim().Length <= 0)
+                Mensaje += "- El DNI es un campo obligatorio\n";
 
             if (this.Email == null)
                 Mensaje += "- El correo electrónico es un campo obligatorio\n";

@@ -84,7 +84,13 @@ namespace TravelApp.Pages
                         prop.SetProperty("IdCliente", c.IdCliente);
                         prop.SetProperty("IsLogin", true);
 
-                        ((App)Application.Current).ShowMainPage();
+                        if (VieneDeReserva)
+                        {
+                            (Application.Current.MainPage as MDPage)?.Logeado();
+                            await Navigation.PopAsync();
+                        }
+                        else
+                            ((App)Application.Current).ShowMainPage();
                     }
                     else
                     {

@@ -259,7 +259,7 @@ namespace TravelApp.Pages
             {
                 this.idtipo = 0;
                 this.control = null;
-                Title = "Paquetes";
+                Title = GlobalVariables.NombrePaquetes;
                 GetPaquetes();
             }
         }
