@@ -329,6 +329,15 @@ namespace Movil
                 ((IMenuItemController)boton).Activate();
                 return;
             }
+            foreach (var lista in Candidatos().OfType<ListView>())
+            {
+                int fila = Celdas(lista).FindIndex(c => Textos(c).Contains(x));
+                if (fila >= 0)
+                {
+                    ((IListViewController)lista).NotifyRowTapped(fila, null);
+                    return;
+                }
+            }
             var elemento = Buscar<Element>(x);
             if (elemento is Button b)
             {
@@ -383,6 +392,13 @@ namespace Movil
             return celdas;
         }
 
+        static List<string> Textos(Cell celda)
+        {
+            var vista = (celda as ViewCell)?.View;
+            return vista == null ? new List<string>()
+                : Vistos(vista).OfType<Label>().Select(l => l.Text).Where(t => !string.IsNullOrEmpty(t)).ToList();
+        }
+
         string Mostrar(Page pagina)
         {
             if (pagina == null) return "(sin página)";
@@ -414,10 +430,7 @@ namespace Movil
                         lineas.Add($"{Nombre(lista)}: {celdas.Count} filas");
                         for (int i = 0; i < celdas.Count; i++)
                         {
-                            var vista = (celdas[i] as ViewCell)?.View;
-                            var textos = vista == null ? Enumerable.Empty<string>()
-                                : Vistos(vista).OfType<Label>().Select(l => Legible(l.Text)).Where(t => !string.IsNullOrEmpty(t));
-                            lineas.Add($"  {i + 1}. {string.Join(" | ", textos)}");
+                            lineas.Add($"  {i + 1}. {string.Join(" | ", Textos(celdas[i]).Select(Legible))}");
                         }
                         break;
                 }
