@@ -35,7 +35,9 @@ namespace Movil
 
         public void Encolar(Action accion)
         {
-            if (!cola.IsAddingCompleted) cola.Add(accion);
+            // Work that arrives after the phone has stopped is dropped, as on a closed app.
+            try { cola.Add(accion); }
+            catch (InvalidOperationException) { }
         }
 
         /// <summary>Runs the function on the loop and waits for its result.</summary>
