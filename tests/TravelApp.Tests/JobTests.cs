@@ -132,6 +132,29 @@ namespace TravelApp.Tests
         }
 
         [Fact]
+        public void Booking_RefusesFullPackagesMissingDataDeclinedCardsAndTakenEmail()
+        {
+            using var s = new Sesion();
+            var llena = s.Run("row LvPaquetes 4", "tap Reservar", "show");
+            Assert.Contains("¡Lo sentimos, no quedan plazas libres!", llena);
+            Assert.DoesNotContain("[Confirmar]", llena);
+            var una = s.Run("back", "back", "row LvPaquetes 3", "tap Reservar", "show");
+            Assert.Contains("¡Solo queda 1 plaza libre!", una);
+            Assert.DoesNotContain("stepperNumPlazas", una);
+
+            s.Run("back", "back", "row LvPaquetes 2", "tap Comprar");
+            Assert.Contains("Debe rellenar todos los campos.", s.Run(Pasos("pick pickFechas 0", Anonimo, "tap Confirmar", "answer 1")));
+            Assert.Contains("Los datos de la tarjeta de crédito/débito no son correctos.", s.Run(Pasos(Tarjeta, "tap Confirmar", "answer 1")));
+            Assert.Equal("[]", s.Api("GetReservaPaquetes?idcliente=2"));
+
+            var ocupado = s.Run(Pasos("back", "back", "row LvPaquetes 1", "tap Reservar", "pick pickFechas 0", Anonimo,
+                "type entryEmail ana.garcia@example.com", "type entryEmailConfirm ana.garcia@example.com", "tap Confirmar"));
+            Assert.Contains("ya ha sido registrado... [1: Recuperar contraseña] [2: Iniciar sesión]", ocupado);
+            Assert.Contains("Le hemos enviado al email la nueva contraseña", s.Run("answer 1"));
+            Assert.Equal("false", s.Api("CheckCliente?email=ana.garcia@example.com&clave=Viaje2030"));
+        }
+
+        [Fact]
         public void SignIn_ChecksItsDataAndReturnsToTheBooking()
         {
             using var s = new Sesion();
