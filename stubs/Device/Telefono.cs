@@ -116,7 +116,7 @@ namespace Movil
                 case "tap": Tocar(resto); break;
                 case "type":
                     if (partes.Length < 2) goto default;
-                    Escribir_(partes[1], string.Join(" ", partes.Skip(2)));
+                    Teclear(partes[1], string.Join(" ", partes.Skip(2)));
                     break;
                 case "search": Buscar<SearchBar>(resto)?.OnSearchButtonPressed(); break;
                 case "pick" when conNumero:
@@ -356,7 +356,7 @@ namespace Movil
             if (elemento != null) Escribir($"(«{x}» no responde a un toque)");
         }
 
-        void Escribir_(string x, string texto)
+        void Teclear(string x, string texto)
         {
             var elemento = Buscar<Element>(x);
             switch (elemento)
