@@ -17,7 +17,7 @@ using Xamarin.Forms.Internals;
 
 namespace Movil
 {
-    public class Telefono : IDisposable
+    public class Telefono
     {
         static readonly PropertyInfo PlataformaActiva = typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 
@@ -97,8 +97,6 @@ namespace Movil
             bucle.Parar();
             return TomarSalida();
         }
-
-        public void Dispose() => Salir();
 
         void Orden(string comando)
         {
