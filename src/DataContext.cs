@@ -60,6 +60,7 @@ namespace TravelApp
 
 
                     cliente.CancelPendingRequests();
+                    cliente.DefaultRequestHeaders.Remove("yolo");
                     cliente.DefaultRequestHeaders.Add("yolo", "valordelheader");
                     response = await cliente.GetAsync(API_CONTROLLER + "/" + get);
 
@@ -81,7 +82,7 @@ namespace TravelApp
             catch (Exception algo)
             {
                 string d = algo.ToString();
-                return algo;
+                throw;
             }
 
             return null;
@@ -117,7 +118,7 @@ namespace TravelApp
             catch (Exception saf)
             {
                 string dd = saf.ToString();
-                return saf;
+                throw;
             }
         }
 

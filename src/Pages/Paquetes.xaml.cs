@@ -132,6 +132,7 @@ namespace TravelApp.Pages
             catch(Exception)
             {
                 aiLoading.IsVisible = false;
+                LvPaquetes.IsVisible = true;
                 // This undoes the increment made in LvPaquetes_ItemAppearing so that the next
                 // scroll asks for the same batch again.
                 if (autoload == true) PaquetesMostrandose -= PaquetesPorCarga;

@@ -102,9 +102,13 @@ namespace TravelApp.Pages
                 {
                     // The province section is hidden while loading and shown only when the new
                     // country has provinces; an empty list keeps it hidden and leaves the previous
-                    // items in slProvincia.
+                    // items in slProvincia. The old province and town are cleared, so a save never
+                    // sends them with the new country.
                     StackProvincia.IsVisible = false;
                     cliente.PaisId = p.PaisId;
+                    cliente.ProvinciaId = null;
+                    cliente.LocalidadId = null;
+                    StackLocalidad.IsVisible = false;
                     var resultado = await Datos.API.Direcciones.GetProvincias(p.PaisId);
                     if (resultado.Count != 0)
                     {
@@ -183,7 +187,7 @@ namespace TravelApp.Pages
                     Nombre = inNombre.Text,
                     Apellidos = inApellidos.Text,
                     DNI = inDNI.Text,
-                    Sexo = slSexo.SelectedItem.ToString(),
+                    Sexo = slSexo.SelectedItem?.ToString(),
                     TelefonoMovil = inMovil.Text,
                     FechaNacimiento = (FechaNacimiento.Date !=DateTime.Today) ? FechaNacimiento.Date as DateTime? : null ,
                     PaisId = cliente.PaisId,

@@ -35,7 +35,7 @@ namespace TravelApp.Pages
                 // confirm button out of reach while oPaquete is still null.
                 oPaquete = await Datos.API.Paquete.GetPaquete(idpaquete);
                 labTituloReserva.Text = "Reserva de " + oPaquete.Titulo;
-                List<string> ListaFechas = oPaquete.FechasDisponibles.Select(x => x.ToString("dd/MM/yyyy")).ToList();
+                List<string> ListaFechas = oPaquete.FechasDisponibles.Select(x => x.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture)).ToList();
                 pickFechas.ItemsSource = ListaFechas;
                 if (oPaquete.NumPlazas == 0)
                 {

@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using System.Net;
 using System.Threading.Tasks;
 using TravelApp.Model;
 
@@ -18,20 +19,20 @@ namespace TravelApp.Service
 
         public async Task<Cliente> GetCliente(string email, string clave)
         {
-            var item = await this.JsonGeto("GetCliente?email=" + email + "&clave=" + clave, new Cliente());
+            var item = await this.JsonGeto("GetCliente?email=" + WebUtility.UrlEncode(email) + "&clave=" + WebUtility.UrlEncode(clave), new Cliente());
             return (Cliente)item;
 
         }
 
         public async Task<bool> CheckCliente(string email, string clave)
         {
-            var item = await this.JsonGeto("CheckCliente?email=" + email + "&clave=" + clave);
+            var item = await this.JsonGeto("CheckCliente?email=" + WebUtility.UrlEncode(email) + "&clave=" + WebUtility.UrlEncode(clave));
             return item;
         }
 
         public async Task<bool> RegistrarCliente(string nombre, string email)
         {
-            var item = await this.JsonGeto("RegistrarCliente?nombre=" + nombre + "&email=" + email);
+            var item = await this.JsonGeto("RegistrarCliente?nombre=" + WebUtility.UrlEncode(nombre) + "&email=" + WebUtility.UrlEncode(email));
             return item;
         }
 
@@ -43,7 +44,7 @@ namespace TravelApp.Service
 
         public async Task<bool> RecuperarPass(string email)
         {
-            var item = await this.JsonGeto("RecuperarPass?email=" + email);
+            var item = await this.JsonGeto("RecuperarPass?email=" + WebUtility.UrlEncode(email));
             return item;
         }
 
@@ -51,7 +52,7 @@ namespace TravelApp.Service
         {
             var jsonmodelo = JsonConvert.SerializeObject(cliente);
 
-            var resultado = await this.JsonGeto("EditarCliente?cliente=" + jsonmodelo + "");
+            var resultado = await this.JsonGeto("EditarCliente?cliente=" + WebUtility.UrlEncode(jsonmodelo) + "");
             return resultado;
         }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using TravelApp.Model;
@@ -28,7 +29,7 @@ namespace TravelApp.Service
         {
             if (busqueda.Trim().Length > 0)
             {
-                var item = await this.JsonGeto("GetPaquetesPorBusqueda?busqueda=" + busqueda + "&take=" + take + "&skip=" + skip, new List<Paquete>());
+                var item = await this.JsonGeto("GetPaquetesPorBusqueda?busqueda=" + WebUtility.UrlEncode(busqueda) + "&take=" + take + "&skip=" + skip, new List<Paquete>());
                 return (List<Paquete>)item;
             }
             else
@@ -56,7 +57,7 @@ namespace TravelApp.Service
         {
             var jsonmodelo = Newtonsoft.Json.JsonConvert.SerializeObject(ReservaPaquete);
 
-            var resultado = await this.JsonGeto("ReservarPaquete?reservapaquete=" + jsonmodelo + "");
+            var resultado = await this.JsonGeto("ReservarPaquete?reservapaquete=" + WebUtility.UrlEncode(jsonmodelo) + "");
             return resultado;
         }
 

@@ -1,4 +1,7 @@
 using System;
+using System.Globalization;
+using System.IO;
+using System.Text.RegularExpressions;
 using Stripe;
 using Xunit;
 
@@ -62,6 +65,10 @@ namespace TravelApp.Tests
 
             Assert.Contains("LvPaquetes: 9 filas", s.Run("refresh LvPaquetes", "show"));
             Assert.Contains("No se han encontrado resultados", s.Run("tap Categorías", "row LvCategorias 5", "show"));
+
+            // A failed refresh shows the list again, so it can be pulled once more.
+            s.ApagarServidor();
+            Assert.Contains("LvPaquetes: 0 filas", s.Run("refresh LvPaquetes", "answer 1", "show"));
         }
 
         [Fact]
@@ -113,6 +120,7 @@ namespace TravelApp.Tests
         {
             using var s = new Sesion();
             StripeTokenService.AcceptCards = true;
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
             try
             {
                 var reserva = s.Run(Pasos("row LvPaquetes 2", "tap Comprar", "pick pickFechas 1", "step stepperNumPlazas 3", Anonimo, Tarjeta, "show", "tap Confirmar"));
@@ -123,6 +131,7 @@ namespace TravelApp.Tests
             finally
             {
                 StripeTokenService.AcceptCards = false;
+                CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
             }
             var guardada = s.Api("GetReservaPaquetes?idcliente=2");
             Assert.Contains("\"FechaReserva\":\"2030-04-09T00:00:00\"", guardada);
@@ -161,6 +170,15 @@ namespace TravelApp.Tests
             Assert.Contains("Te ha faltado datos por introducir...", s.Run("tap Iniciar sesión", "tap Acceder", "answer 1"));
             Assert.Contains("Alguno de los datos introducidos son incorrectos", s.Run("type entryEmail ana.garcia@example.com", "type entryClave mal", "tap Acceder", "answer 1"));
             Assert.Contains("== Actividades [Paquetes]", s.Run("type entryClave Viaje2030", "tap Acceder"));
+            s.Run("tap Cerrar Sesión");
+
+            var salida = Console.Out;
+            var correo = new StringWriter();
+            Console.SetOut(correo);
+            try { s.Api("RegistrarCliente?nombre=Luis&email=" + Uri.EscapeDataString("luis+viajes@example.com")); }
+            finally { Console.SetOut(salida); }
+            var clave = Regex.Match(correo.ToString(), "contraseña es: (\\w+)").Groups[1].Value;
+            Assert.Contains("== Actividades [Paquetes]", s.Run("tap Iniciar sesión", "type entryEmail luis+viajes@example.com", "type entryClave " + clave, "tap Acceder"));
             s.Run("tap Cerrar Sesión");
 
             var vuelta = s.Run("row LvPaquetes 1", "tap Reservar", "tap Iniciar sesión", "type entryEmail ana.garcia@example.com", "type entryClave Viaje2030", "tap Acceder");
@@ -227,13 +245,22 @@ namespace TravelApp.Tests
 
             var portugal = s.Run("pick slPais 1", "show");
             Assert.Contains("slProvincia: (nada)   (opciones 0: Lisboa)", portugal);
-            var guardado = s.Run("pick slProvincia 0", "pick slLocalidad 0", "type inNombre Ana María", "pick slSexo 0", "tap GUARDAR", "answer 1");
+            var guardado = s.Run("pick slProvincia 0", "pick slLocalidad 0", "type inNombre Ana María", "pick slSexo 0", "type inMovil +34600111222", "tap GUARDAR", "answer 1");
             Assert.Contains("Los cambios se han guardado correctamente", guardado);
             var cliente = s.Api("GetClientePorId?idcliente=1");
             Assert.Contains("\"Nombre\":\"Ana María\"", cliente);
             Assert.Contains("\"Sexo\":\"No Especificado\"", cliente);
             Assert.Contains("\"LocalidadId\":5", cliente);
             Assert.Contains("\"PaisId\":2", cliente);
+            Assert.Contains("\"TelefonoMovil\":\"+34600111222\"", cliente);
+
+            // A country without provinces drops the old province and town.
+            s.Run("pick slPais 2", "tap GUARDAR", "answer 1");
+            Assert.Contains("\"LocalidadId\":null,\"Provincia\":null,\"ProvinciaId\":null,\"Pais\":null,\"PaisId\":3", s.Api("GetClientePorId?idcliente=1"));
+
+            // A client with no gender stored saves too.
+            s.Api("EditarCliente?cliente=" + Uri.EscapeDataString("{\"IdCliente\":1,\"Nombre\":\"Ana\"}"));
+            Assert.Contains("Los cambios se han guardado correctamente", s.Run("tap Perfil", "tap GUARDAR", "answer 1"));
         }
 
         [Fact]

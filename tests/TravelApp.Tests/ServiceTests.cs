@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using TravelApp.Service;
 using Xunit;
@@ -20,6 +21,10 @@ namespace TravelApp.Tests
 
             var muestra = await new PaqueteService { debug = true }.GetPaquetes(9, 0);
             Assert.Equal(new[] { "Paquete 1", "Paquete 2", "Paquete 3" }, muestra.Select(p => p.Titulo));
+
+            // A call that cannot reach the server fails with the connection's own error.
+            s.ApagarServidor();
+            await Assert.ThrowsAnyAsync<HttpRequestException>(() => api.Cliente.CheckCliente("ana.garcia@example.com", "Viaje2030"));
         }
     }
 }

@@ -52,6 +52,9 @@ namespace TravelApp.Tests
         public string IniciarSesion(string clave = "Viaje2030") =>
             Run("tap Iniciar sesión", "type entryEmail ana.garcia@example.com", "type entryClave " + clave, "tap Acceder");
 
+        /// <summary>The server stops, as when the phone loses its connection.</summary>
+        public void ApagarServidor() => api.StopAsync().Wait();
+
         /// <summary>Asks the server directly, as the app's own calls do.</summary>
         public string Api(string llamada)
         {
