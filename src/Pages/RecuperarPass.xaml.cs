@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using TravelApp;
 namespace TravelApp.Pages {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RecuperarPass : ContentPage {
