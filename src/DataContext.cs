@@ -44,10 +44,9 @@ namespace TravelApp
                 if (debug == true)
                 {
                     Pruebas oPruebas = new Pruebas();
-                    string js1 = "";
-                    js1 = JsonConvert.SerializeObject(oPruebas.GetPaquetes());
+                    string js1 = JsonConvert.SerializeObject(oPruebas.GetPaquetes());
 
-                    string js = JsonConvert.SerializeObject(new a<string>(Convert.ToBase64String(Encoding.UTF8.GetBytes(js1))));
+                    string js = JsonConvert.SerializeObject(new JsonObject { Valor = Convert.ToBase64String(Encoding.UTF8.GetBytes(js1)) });
                     JsonObject j = JsonConvert.DeserializeObject<JsonObject>(js);
                     Byte[] bytes = Convert.FromBase64String(j.Valor);
                     string decodeResult = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
@@ -79,9 +78,8 @@ namespace TravelApp
                     }
                 }
             }
-            catch (Exception algo)
+            catch (Exception)
             {
-                string d = algo.ToString();
                 throw;
             }
 
@@ -115,9 +113,8 @@ namespace TravelApp
 
                 return false;
             }
-            catch (Exception saf)
+            catch (Exception)
             {
-                string dd = saf.ToString();
                 throw;
             }
         }
