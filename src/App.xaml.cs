@@ -58,9 +58,8 @@ namespace TravelApp
                     ShowMainPage();
                 }
             }
-            catch (Exception zxc)
+            catch (Exception)
             {
-                string result = zxc.ToString();
                 ShowMainPage();
             }
         }

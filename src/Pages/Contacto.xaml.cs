@@ -35,9 +35,8 @@ namespace TravelApp.Pages
                 labTelefono.Text = "Teléfono: " + oContacto.Telefono;
                 labDireccion.Text = "Dirección: " + oContacto.Direccion;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string m = ex.ToString();
                 await DisplayAlert("¡Vaya!", "Ha habido algún error en la conexión", "Vale");
             }
         }

@@ -107,9 +107,8 @@ namespace TravelApp.Pages
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string algo = ex.ToString();
                 Loading.IsVisible = false;
                 btnAcceder.IsVisible = true;
                 await DisplayAlert("¡Vaya!", "Ha habido algún error en la conexión", "Vale");

@@ -32,9 +32,8 @@ namespace TravelApp.Pages
 				aiLoading.IsVisible = false;
 				Contenido.IsVisible = true;
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
-				string ex = e.ToString();
 				aiLoading.IsVisible = false;
 				await DisplayAlert("¡Vaya!", "Ha habido algún error en la conexión", "Vale");
 			}

@@ -31,33 +31,31 @@ namespace TravelApp.Pages
             {
                 idpaquete = id;
 
-                var e = await Datos.API.Paquete.GetPaquete(idpaquete);
+                var paquete = await Datos.API.Paquete.GetPaquete(idpaquete);
 
-                this.Title = e.Titulo;
-                iPortada.Source = e.Imagen;
+                this.Title = paquete.Titulo;
+                iPortada.Source = paquete.Imagen;
                 // Keeps the cover at a 200:320 height-to-width ratio of the main page; with a
                 // width of 640 the height is 400.
                 iPortada.HeightRequest = 200 * Application.Current.MainPage.Width / 320;
 
-                if (e.PagoOnline)
+                if (paquete.PagoOnline)
                 {
                     BtnReservar.Text = "Comprar";
                 }
 
-                HtmlWebViewSource x = new HtmlWebViewSource();
-                x.Html = e.Descripcion;
-                DescripcionHTML.Source = x;
+                DescripcionHTML.Source = new HtmlWebViewSource { Html = paquete.Descripcion };
 
                 // Only a discount lower than the full price shows the earlier price; otherwise
                 // LbPrecioAntes keeps its empty text.
-                if (e.PrecioDescuento < e.Precio)
+                if (paquete.PrecioDescuento < paquete.Precio)
                 {
-                    LbPrecioAntes.Text = "Precio reducido, antes " + e.PrecioString;
-                    LbPrecio.Text = e.PrecioDescuentoString;
+                    LbPrecioAntes.Text = "Precio reducido, antes " + paquete.PrecioString;
+                    LbPrecio.Text = paquete.PrecioDescuentoString;
                 }
                 else
                 {
-                    LbPrecio.Text = e.PrecioDescuentoString;
+                    LbPrecio.Text = paquete.PrecioDescuentoString;
                 }
 
 
@@ -66,9 +64,8 @@ namespace TravelApp.Pages
                 Contenido.IsVisible = true;
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string Error = ex.ToString();
                 aiLoadingMain.IsVisible = false;
                 await DisplayAlert("¡Vaya!", "Ha habido algún error en la conexión", "Vale");
             }

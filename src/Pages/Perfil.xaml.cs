@@ -85,9 +85,8 @@ namespace TravelApp.Pages
                 aiLoading.IsVisible = false;
                 Contenido.IsVisible = true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string e = ex.ToString();
                 aiLoading.IsVisible = false;
                 await DisplayAlert("Error", "Ha habido algún error en la conexión", "Vale");
             }
@@ -126,9 +125,8 @@ namespace TravelApp.Pages
                     StackLocalidad.IsVisible = false;
                 }
             }
-            catch(Exception ex)
+            catch (Exception)
             {
-                string exc = ex.ToString();
                 await DisplayAlert("¡Vaya!", "No se han podido cargar las provincias. Error en la conexión", "Vale");
             }
         }
@@ -158,9 +156,8 @@ namespace TravelApp.Pages
                     StackLocalidad.IsVisible = false;
                 }
             }
-            catch(Exception ex)
+            catch (Exception)
             {
-                string exc = ex.ToString();
                 await DisplayAlert("¡Vaya!", "No se han podido cargar las Localidades. Error en la conexión", "Vale");
             }
         }
@@ -200,9 +197,8 @@ namespace TravelApp.Pages
                 if (resultado) await DisplayAlert("¡Perfecto!", "Los cambios se han guardado correctamente", "Vale");
                 else await DisplayAlert("¡Vaya!", "Ha ocurrido algún error... intentelo de nuevo más tarde", "Vale");
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string exc = ex.ToString();
                 IsEnabled = true;
                 await DisplayAlert("¡Vaya!", "Ha habido algún error en la conexión", "Vale");
             }
@@ -230,9 +226,8 @@ namespace TravelApp.Pages
                     ((App)Application.Current).Logout();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string exc = ex.ToString();
                 IsEnabled= true;
                 await DisplayAlert("¡Vaya!", "Ha habido algún error en la conexión", "Vale");
             }

@@ -35,8 +35,7 @@ namespace TravelApp.Pages {
                 }
                 else
                     await DisplayAlert("¡Vaya!", "Debe introducir su email", "Vale");
-            } catch (Exception ex) {
-                var exptitle = ex.ToString();
+            } catch (Exception) {
                 aiLoading.IsVisible = false;
                 await DisplayAlert("¡Vaya!", "Ha habido algún error en la conexión", "Vale");
             }
