@@ -46,12 +46,12 @@ namespace TravelApp.Pages
             }
             // The packages page is the first detail page. Every navigation builds a new
             // NavigationPage with the same bar colours, so the previous back stack is dropped.
-            Detail = new NavigationPage((Page)Activator.CreateInstance(typeof(Paquetes))) { BarBackgroundColor = (Color)Application.Current.Resources["MainColor"], BarTextColor = (Color)Application.Current.Resources["BotonTextColor"] };
+            Detail = new NavigationPage(new Paquetes()) { BarBackgroundColor = (Color)Application.Current.Resources["MainColor"], BarTextColor = (Color)Application.Current.Resources["BotonTextColor"] };
         }
 
         void tapLogin(object sender, EventArgs e)
         {
-            Detail = new NavigationPage((Page)Activator.CreateInstance(typeof(Login))) { BarBackgroundColor = (Color)Application.Current.Resources["MainColor"], BarTextColor = (Color)Application.Current.Resources["BotonTextColor"] };
+            Detail = new NavigationPage(new Login()) { BarBackgroundColor = (Color)Application.Current.Resources["MainColor"], BarTextColor = (Color)Application.Current.Resources["BotonTextColor"] };
             // Closing the drawer shows the new detail page straight away.
             IsPresented = false;
         }
@@ -63,13 +63,13 @@ namespace TravelApp.Pages
         }
         void TapPrincipal(object sender, EventArgs e)
         {
-            Detail = new NavigationPage((Page)Activator.CreateInstance(typeof(Paquetes))) { BarBackgroundColor = (Color)Application.Current.Resources["MainColor"], BarTextColor = (Color)Application.Current.Resources["BotonTextColor"] };
+            Detail = new NavigationPage(new Paquetes()) { BarBackgroundColor = (Color)Application.Current.Resources["MainColor"], BarTextColor = (Color)Application.Current.Resources["BotonTextColor"] };
             IsPresented = false;
         }
 
         void TapContacto(object sender, EventArgs e)
         {
-            Detail = new NavigationPage((Page)Activator.CreateInstance(typeof(Contacto))) { BarBackgroundColor = (Color)Application.Current.Resources["MainColor"], BarTextColor = (Color)Application.Current.Resources["BotonTextColor"] };
+            Detail = new NavigationPage(new Contacto()) { BarBackgroundColor = (Color)Application.Current.Resources["MainColor"], BarTextColor = (Color)Application.Current.Resources["BotonTextColor"] };
             IsPresented = false;
         }
         void MenuItems_ItemTapped(object sender, ItemTappedEventArgs e)

@@ -53,7 +53,7 @@ namespace TravelApp.Pages
                 else
                 {
                     labNumPlazas.Text = "¡Quedan " + oPaquete.NumPlazas + " plazas libres!";
-                    stepperNumPlazas.Maximum = (double)oPaquete.NumPlazas;
+                    stepperNumPlazas.Maximum = oPaquete.NumPlazas;
                 }
                 labPrecio.Text = oPaquete.PrecioDescuentoString;
 
@@ -65,9 +65,8 @@ namespace TravelApp.Pages
                 aiLoadingMain.IsVisible = false;
                 Contenido.IsVisible = true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string error = ex.ToString();
                 aiLoadingMain.IsVisible = false;
                 await DisplayAlert("¡Vaya!", "Ha habido algún error en la conexión", "Vale");
             }
@@ -169,7 +168,7 @@ namespace TravelApp.Pages
                             ClienteId = (int)prop.GetProperty("IdCliente"),
                             FechaReserva = DateTime.ParseExact(pickFechas.SelectedItem.ToString(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture),
                             NumeroPlazasReservadas = (int)stepperNumPlazas.Value,
-                            PrecioFinalPaquete = (decimal)oPaquete.PrecioDescuento * (decimal)stepperNumPlazas.Value,
+                            PrecioFinalPaquete = oPaquete.PrecioDescuento * (decimal)stepperNumPlazas.Value,
                             TokenStripe = (tokenStripe != null ? tokenStripe.Id : "")
                         };
                         var result = await Datos.API.Paquete.ReservarPaquete(oReservaPaquete);
@@ -203,7 +202,6 @@ namespace TravelApp.Pages
             }
             catch (Exception ex)
             {
-                var aux = ex.ToString();
                 if (ex.GetType() == typeof(StripeException))
                     await DisplayAlert("Error", "Los datos de la tarjeta de crédito/débito no son correctos.", "Vale");
                 else
@@ -223,7 +221,7 @@ namespace TravelApp.Pages
         {
             // This runs on every appearance, including the return from Login or Perfil, so the
             // registered state and the visible sections follow the current session.
-            if ((bool)prop.CheckProperty("IsLogin", true))
+            if (prop.CheckProperty("IsLogin", true))
             {
                 registrado = true;
                 stackRegistrarse.IsVisible = false;
