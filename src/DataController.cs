@@ -28,7 +28,7 @@ namespace TravelApp
         /// <summary>
         /// Paquetes que mostraremos por página
         /// </summary>
-        public int PaquetesMostrar = 9;
+        public int PaquetesMostrar = PAQUETES_MOSTRAR;
 
     }
 }
